@@ -60,7 +60,7 @@ public class ItemController : MonoBehaviour {
             itm.targetSave = itm.Target;
 
             // create item if prefab mode
-            if (itm.CreateMethod == CREATEITEM_METHOD.PREFAB)
+            if (itm.CreateMethod == ITEM_CREATE.PREFAB)
                 itm.Target = createItem(itm, false);
         }
 	}

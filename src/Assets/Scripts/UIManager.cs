@@ -1094,7 +1094,7 @@ public class UIManager : MonoBehaviour
 		// 最終Pは実行ボタンを押すように指示 and モードがコードモードのとき
 		if (PV_ComputerFlag && PV_ComputerStart && PV_TutorPage + 1 >= PV_TutorPageMax) {
 			switch (PV_CodeController.GL_SrcType) {
-			case CodeController.SRC_TYPE.START_STAGE:
+			case CodeController.SRC_TYPE.STEP:
 				GI_TutorialButton.gameObject.SetActive (false);
 				showTutorialText ();
 				PV_CodeController.readyProgramExec ();

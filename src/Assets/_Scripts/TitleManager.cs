@@ -699,8 +699,8 @@ public class TitleManager : SceneBase {
 			if (i < GL_PlayerPrefsMan.GL_EnableStage) {
 				GameObject tmpLock = tmpObj.transform.FindChild("LockMesh").gameObject;
 				tmpLock.SetActive( false );
-				GameObject tmpLockText = tmpObj.transform.FindChild("LockText").gameObject;
-				tmpLockText.SetActive( false );
+				GameObject tmpLockTextObj = tmpObj.transform.FindChild("LockText").gameObject;
+				tmpLockTextObj.SetActive( false );
 			}
 			TextMesh tmpStageText= tmpObj.transform.FindChild("StageText").GetComponent<TextMesh>();
 			TextMesh tmpLockText = tmpObj.transform.FindChild("LockText").GetComponent<TextMesh>();
@@ -743,8 +743,8 @@ public class TitleManager : SceneBase {
 			if (i < GL_PlayerPrefsMan.GL_RunModeEnable) {
 				GameObject tmpLock = tmpObj.transform.FindChild("LockMesh").gameObject;
 				tmpLock.SetActive( false );
-				GameObject tmpLockText = tmpObj.transform.FindChild("LockText").gameObject;
-				tmpLockText.SetActive( false );
+				GameObject tmpLockTextObj = tmpObj.transform.FindChild("LockText").gameObject;
+				tmpLockTextObj.SetActive( false );
 			}
 			TextMesh tmpStageText= tmpObj.transform.FindChild("StageText").GetComponent<TextMesh>();
 			TextMesh tmpLockText = tmpObj.transform.FindChild("LockText").GetComponent<TextMesh>();

@@ -162,7 +162,7 @@ public static class CommonLocalizer {
 
 		List<List<string>> tempText = null;
 		TsvFileReader tsvFileReader = new TsvFileReader ();
-		tsvFileReader.readTsvFile (filename, out tempText);
+		tsvFileReader.readTsvFile (filename, ref tempText);
 
 		foreach (List<string> items in tempText)
 		{

@@ -32,7 +32,7 @@ public class VariableController : MonoBehaviour {
 	void Update () {
 	}
 
-	public void initVarPanelInt(string name, int value, bool mode, Vector3 anchor, VAR_POS align = VAR_POS.LEFT) {
+	public void initVarPanelInt(string name, int value, bool mode, Vector3 anchor, VAR_POS align = VAR_POS.LEFT_SIDE) {
 		GL_Name = name;
 		PV_TypeName = DEF_TYPE_INT;
 		if (value < 0)
@@ -49,7 +49,7 @@ public class VariableController : MonoBehaviour {
 		setupVarPanel(mode, anchor, align);
 	}
 
-	public void initVarPanelBool(string name, bool value, bool mode, Vector3 anchor, VAR_POS align = VAR_POS.LEFT) {
+	public void initVarPanelBool(string name, bool value, bool mode, Vector3 anchor, VAR_POS align = VAR_POS.LEFT_SIDE) {
 		GL_Name = name;
 		PV_TypeName = DEF_TYPE_BOOL;
 		PV_ValueBool = value;
@@ -59,7 +59,7 @@ public class VariableController : MonoBehaviour {
 		Debug.Log("Veriable : Bool : [" + PV_ValueBool + "]");
 	}
 
-	private void setupVarPanel(bool mode, Vector3 anchor, VAR_POS align = VAR_POS.LEFT) {
+	private void setupVarPanel(bool mode, Vector3 anchor, VAR_POS align = VAR_POS.LEFT_SIDE) {
 		PV_VariableDesc = CommonLocalizer.getText(DEF_VAR_CATEGORY, DEF_VAR_ITEM);
 		GI_TitleText.text = PV_VariableDesc + " : " + PV_TypeName;
 
@@ -82,7 +82,7 @@ public class VariableController : MonoBehaviour {
 		else
 		{
 			gameObject.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
-			if (align == VAR_POS.LEFT)
+			if (align == VAR_POS.LEFT_SIDE)
 			{
 				Pos.x = -(787f);
 				Pos.y = anchor.y;
