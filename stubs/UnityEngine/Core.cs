@@ -37,6 +37,19 @@ namespace UnityEngine
 			if (!Dead(obj)) EngineLoop.ScheduleDestroy(obj, t);
 		}
 
+		public int GetInstanceID() => instanceId;
+
+		// every live component of type T on an active object in the world
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			var list = new List<T>();
+			foreach (GameObject root in EngineLoop.roots.ToArray())
+				foreach (GameObject go in root.Tree())
+					if (go.activeInHierarchy)
+						foreach (Component c in go.components) if (c is T t && !c.destroyed) list.Add(t);
+			return list.ToArray();
+		}
+
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;

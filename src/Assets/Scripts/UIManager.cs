@@ -1043,23 +1043,23 @@ public class UIManager : MonoBehaviour
 		}
 		// ヘッダのみうつし
 		if (GL_GetVarStar) {
-			showGetVariable (VAR_TYPE.INT, "STAR", "int STAR = 0", true, 0, true);
+			showGetVariable (VAR_TYPE.INT, "STAR", "int STAR = 0", true, PV_GameManager.GL_VarData.star, true);
 			PV_ItemGetImage = null;
 		}
 		if (GL_GetVarHeart) {
-			showGetVariable (VAR_TYPE.INT, "HEART", "int HEART = 0", true, 0, true);
+			showGetVariable (VAR_TYPE.INT, "HEART", "int HEART = 0", true, PV_GameManager.GL_VarData.heart, true);
 			PV_ItemGetImage = null;
 		}
 		if (GL_GetVarCoin) {
-			showGetVariable (VAR_TYPE.INT, "COIN", "int COIN = 0", true, 0, true);
+			showGetVariable (VAR_TYPE.INT, "COIN", "int COIN = 0", true, PV_GameManager.GL_VarData.coin ? 1 : 0, true);
 			PV_ItemGetImage = null;
 		}
 		if (GL_GetVarRing) {
-			showGetVariable (VAR_TYPE.INT, "RING", "int RING = 0", true, 0, true);
+			showGetVariable (VAR_TYPE.INT, "RING", "int RING = 0", true, PV_GameManager.GL_VarData.ring ? 1 : 0, true);
 			PV_ItemGetImage = null;
 		}
 		if (GL_GetVarGem) {
-			showGetVariable (VAR_TYPE.INT, "GEM", "int GEM = 0", true, 0, true);
+			showGetVariable (VAR_TYPE.INT, "GEM", "int GEM = 0", true, PV_GameManager.GL_VarData.gem ? 1 : 0, true);
 			PV_ItemGetImage = null;
 		}
 		GL_GetVarStar = false;
