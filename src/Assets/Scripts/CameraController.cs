@@ -40,7 +40,8 @@ public class CameraController : MonoBehaviour {
 	void Start () {
 	}
 
-	void Update () {
+	// ビットロボが動いた後に追う
+	void LateUpdate () {
 		setCamera();
 	}
 
