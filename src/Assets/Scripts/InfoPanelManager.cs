@@ -42,6 +42,7 @@ public class InfoPanelManager : MonoBehaviour {
 		this.PV_ButtonEnable = false;
 		initPopupButton ();
 		initValue ();
+		StopCoroutine ("hidePanel");
 		StartCoroutine ("appearPanel");
 	}
 
