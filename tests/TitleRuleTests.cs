@@ -68,6 +68,9 @@ namespace TryBitRun.Tests {
 			g.Do("tap LicInfoCanvas/Panel/HomeButton", "wait 1");
 			Assert.False(Game.Shown("LicInfoCanvas"));
 			Assert.True(Game.Shown("InfoCanvas"));
+			// back to the menu while it is still fading out: it stays
+			g.Do("tap PrivacyButton", "wait 0.5", "tap PrivacyCanvas/Panel/HomeButton", "wait 1.5");
+			Assert.True(Game.Shown("InfoCanvas"));
 			g.Do("tap AnnotationButton", "wait 1", "tap AnnotationCanvas/Panel/HomeButton", "wait 1");
 			Assert.False(Game.Shown("AnnotationCanvas"));
 			Assert.False(Game.Shown("InfoCanvas"));
