@@ -13,6 +13,7 @@ namespace TryBitRun.Tests {
 		{
 			CultureInfo old = CultureInfo.CurrentUICulture;
 			CultureInfo.CurrentUICulture = new CultureInfo(name);
+			CommonLocalizer.localizeCountryName();
 			try { act(); } finally { CultureInfo.CurrentUICulture = old; CommonLocalizer.localizeCountryName(); }
 		}
 
