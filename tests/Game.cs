@@ -33,8 +33,12 @@ namespace TryBitRun.Tests {
 
 		public Game Do(params string[] lines)
 		{
-			foreach (string line in lines)
+			foreach (string line in lines) {
 				Assert.True(player.Execute(line), Log.ToString());
+				// every text a scene reaches is in the game's data
+				foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
+					Assert.DoesNotContain("★★★Text not found.★★★", t.text);
+			}
 			return this;
 		}
 

@@ -89,11 +89,14 @@ namespace TryBitRun.Tests {
 			try {
 				SoundPlayer.playRareSound(RareSoundType.GameClear);
 				Assert.Contains("Sound: MAGIC_SPELL_Morphing_Synth_Harp_Scales_stereo", g.Log.ToString());
+				// every effect has its clip
+				foreach (SoundType type in System.Enum.GetValues(typeof(SoundType))) Assert.True(SoundPlayer.playSE(type));
+				Assert.Equal(1 + 13, g.Log.ToString().Split("Sound: ").Length - 1);
+				int mark = g.Log.ToString().Length;
 				SoundPlayer.setSEEnabled(false);
 				Assert.False(SoundPlayer.playSE(SoundType.GetItem));
 				SoundPlayer.playRareSound(RareSoundType.GameLose);
-				Assert.DoesNotContain("collect_coin_03", g.Log.ToString());
-				Assert.DoesNotContain("EndingStar01", g.Log.ToString());
+				Assert.DoesNotContain("Sound: ", g.Log.ToString().Substring(mark));
 			} finally {
 				SoundPlayer.setSEEnabled(true);
 				AudioSource.PrintPlays = false;
