@@ -6,20 +6,19 @@ public class DialogManager
 {
 	public static DialogManager Instance { get; } = new DialogManager();
 
-	string decideLabel = "OK", cancelLabel = "Cancel", closeLabel = "Close";
+	string decideLabel = "OK", cancelLabel = "Cancel";
 	int lastId;
 
+	// the close label is for dialogs without a choice, which the game never shows
 	public void SetLabel(string decide, string cancel, string close)
 	{
 		decideLabel = decide;
 		cancelLabel = cancel;
-		closeLabel = close;
 	}
 
-	public int ShowSubmitDialog(string message, Action<bool> del) => ShowSubmitDialog(null, message, del);
-	public int ShowSubmitDialog(string title, string message, Action<bool> del)
+	public int ShowSubmitDialog(string message, Action<bool> del)
 	{
-		Console.WriteLine("Dialog: " + (title == null ? "" : title + ": ") + message + " [" + decideLabel + "/" + cancelLabel + "] -> " + decideLabel);
+		Console.WriteLine("Dialog: " + message + " [" + decideLabel + "/" + cancelLabel + "] -> " + decideLabel);
 		del?.Invoke(true);
 		return ++lastId;
 	}

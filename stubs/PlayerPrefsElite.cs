@@ -8,7 +8,7 @@ public static class PlayerPrefsElite
 	public static int GetInt(string key) => PlayerPrefs.GetInt(key, 0);
 	public static void SetInt(string key, int value, int passcode = 0) => PlayerPrefs.SetInt(key, value);
 	public static float GetFloat(string key) => PlayerPrefs.GetFloat(key, 0f);
-	public static void SetFloat(string key, float value, int passcode = 0) => PlayerPrefs.SetFloat(key, value);
+	public static void SetFloat(string key, float value) => PlayerPrefs.SetFloat(key, value);
 
 	public static int[] GetIntArray(string key)
 	{

@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInSine, easeOutSine, easeInOutSine, easeOutExpo, easeInCirc, easeOutCirc, easeInOutCirc, easeOutBack, spring }
+	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeOutExpo, easeOutCirc }
 	public enum LoopType { none, loop, pingPong }
 
 	Hashtable args;
@@ -151,21 +151,13 @@ public class iTween : MonoBehaviour
 
 	static float Ease(EaseType type, float t)
 	{
-		const float s = 1.70158f;
 		float u = 1f - t;
 		switch (type) {
 		case EaseType.easeInQuad: return t * t;
 		case EaseType.easeOutQuad: return 1f - u * u;
 		case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * u * u;
-		case EaseType.easeInSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-		case EaseType.easeOutSine: return Mathf.Sin(t * Mathf.PI / 2f);
-		case EaseType.easeInOutSine: return (1f - Mathf.Cos(t * Mathf.PI)) / 2f;
 		case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
-		case EaseType.easeInCirc: return 1f - Mathf.Sqrt(1f - t * t);
 		case EaseType.easeOutCirc: return Mathf.Sqrt(1f - u * u);
-		case EaseType.easeInOutCirc: return t < 0.5f ? (1f - Mathf.Sqrt(1f - 4f * t * t)) / 2f : (1f + Mathf.Sqrt(1f - 4f * u * u)) / 2f;
-		case EaseType.easeOutBack: return 1f + u * u * (s - (s + 1f) * u);
-		case EaseType.spring: return 1f - Mathf.Cos(t * Mathf.PI * 4.5f) * (float)Math.Exp(-6f * t);
 		default: return t;
 		}
 	}

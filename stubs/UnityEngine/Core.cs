@@ -18,19 +18,15 @@ namespace UnityEngine
 		string objName = "";
 
 		public virtual string name { get => objName; set => objName = value ?? ""; }
-		public override string ToString() => name + " (" + GetType().FullName + ")";
 
 		static bool Dead(Object o) => o is null || o.destroyed;
 		public static bool operator ==(Object a, Object b) => Dead(a) ? Dead(b) : !Dead(b) && ReferenceEquals(a, b);
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public static implicit operator bool(Object o) => !Dead(o);
 		public override bool Equals(object other) => other is null ? destroyed : other is Object o && this == o;
 		public override int GetHashCode() => instanceId;
 
-		public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, null);
-		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object => Clone(original, parent, instantiateInWorldSpace, null);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, false, (position, rotation));
+		public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false);
+		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object => Clone(original, parent, instantiateInWorldSpace);
 
 		public static void Destroy(Object obj, float t = 0f)
 		{
@@ -50,14 +46,8 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public static void DontDestroyOnLoad(Object target)
-		{
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-		}
-
 		// ---- Instantiate: clone the hierarchy, copy serialized fields, point references inside it at the clones
-		static T Clone<T>(T original, Transform parent, bool worldStays, (Vector3, Quaternion)? pose) where T : Object
+		static T Clone<T>(T original, Transform parent, bool worldStays) where T : Object
 		{
 			if (Dead(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -75,8 +65,8 @@ namespace UnityEngine
 			Transform t = clone.transform, st = src.transform;
 			if (parent == null) {
 				EngineLoop.roots.Add(clone);
-				t.localPosition = pose?.Item1 ?? st.position;
-				t.localRotation = pose?.Item2 ?? st.rotation;
+				t.localPosition = st.position;
+				t.localRotation = st.rotation;
 			} else {
 				t.parentT = parent;
 				parent.children.Add(t);
@@ -88,7 +78,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
 		{
-			var go = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, activeFlag = src.activeSelf };
+			var go = new GameObject(src.name, false) { tag = src.tag, activeFlag = src.activeSelf };
 			map[src] = go;
 			map[src.transform] = go.transform;
 			go.transform.CopyPose(src.transform);
@@ -96,7 +86,6 @@ namespace UnityEngine
 				if (c is Transform) continue;
 				var nc = (Component)Activator.CreateInstance(c.GetType(), true);
 				go.Attach(nc);
-				if (c is Behaviour b) ((Behaviour)nc).enabledFlag = b.enabledFlag;
 				map[c] = nc;
 			}
 			foreach (Transform child in src.transform.children) {
@@ -109,7 +98,7 @@ namespace UnityEngine
 
 		static readonly Type[] EngineBases = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(object) };
 
-		// engine components copy all their state; game scripts copy what Unity serializes (public or [SerializeField])
+		// engine components copy all their state; game scripts copy what Unity serializes (public fields)
 		static void CopyFields(object src, object dst, Type type, Dictionary<object, object> map)
 		{
 			for (Type t = type; Array.IndexOf(EngineBases, t) < 0; t = t.BaseType) {
@@ -121,7 +110,7 @@ namespace UnityEngine
 			}
 		}
 
-		static bool IsSerialized(FieldInfo f) => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
+		static bool IsSerialized(FieldInfo f) => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && f.IsPublic;
 
 		static object CloneValue(object v, Dictionary<object, object> map)
 		{
@@ -170,18 +159,11 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeFlag = true;
 		internal bool isPrefab;
-		internal bool keepOnLoad;
 
 		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 
 		internal GameObject(string name, bool inWorld)
 		{
@@ -225,7 +207,6 @@ namespace UnityEngine
 			foreach (Component c in components) if (c is T t) return t;
 			return default;
 		}
-		public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
 		public T[] GetComponents<T>()
 		{
 			var list = new List<T>();
@@ -233,16 +214,16 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public T GetComponentInChildren<T>(bool includeInactive = false)
+		public T GetComponentInChildren<T>()
 		{
-			T[] all = GetComponentsInChildren<T>(includeInactive);
+			T[] all = GetComponentsInChildren<T>();
 			return all.Length > 0 ? all[0] : default;
 		}
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		public T[] GetComponentsInChildren<T>()
 		{
 			var list = new List<T>(GetComponents<T>());
 			foreach (Transform child in transform.children)
-				if (includeInactive || child.gameObject.activeSelf) list.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
+				if (child.gameObject.activeSelf) list.AddRange(child.gameObject.GetComponentsInChildren<T>());
 			return list.ToArray();
 		}
 		public T GetComponentInParent<T>()
@@ -302,31 +283,16 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-		public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
+		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 	}
 
 	public class Behaviour : Component
 	{
-		internal bool enabledFlag = true;
-
-		public bool enabled
-		{
-			get => enabledFlag;
-			set {
-				if (enabledFlag == value) return;
-				enabledFlag = value;
-				if (this is MonoBehaviour mb) EngineLoop.RefreshBehaviour(mb);
-			}
-		}
-		public bool isActiveAndEnabled => enabledFlag && gameObject.activeInHierarchy;
+		public bool isActiveAndEnabled => gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -335,21 +301,16 @@ namespace UnityEngine
 		internal bool awoken, started, onEnabled;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine, null);
-		public Coroutine StartCoroutine(string methodName, object value = null)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			MethodInfo m = EngineLoop.FindMethod(GetType(), methodName, value == null ? 0 : 1)
+			MethodInfo m = EngineLoop.FindMethod(GetType(), methodName, 0)
 				?? throw new ArgumentException("Coroutine '" + methodName + "' couldn't be started: no such method on " + GetType().Name);
-			var routine = (IEnumerator)EngineLoop.Call(m, this, value == null ? null : new[] { value });
+			var routine = (IEnumerator)EngineLoop.Call(m, this, null);
 			return EngineLoop.StartCoroutine(this, routine, methodName);
 		}
 		public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(this, c => c.methodName == methodName);
-		public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, c => c.root == routine);
-		public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(this, c => c == routine);
-		public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, c => true);
 
 		public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time);
-		public void CancelInvoke() => EngineLoop.invokes.RemoveAll(i => i.owner == this);
-		public void CancelInvoke(string methodName) => EngineLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
 	}
 
 	public class Transform : Component
@@ -380,8 +341,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 
 		// local -> parent space is T * R * S; the chain of parents composes it up to world space
 		public Vector3 TransformPoint(Vector3 p)
@@ -401,7 +360,6 @@ namespace UnityEngine
 		public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == parentT) return;
@@ -452,34 +410,23 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-		public Vector2 pivot = new Vector2(0.5f, 0.5f);
-
-		public Vector2 anchoredPosition
-		{
-			get => new Vector2(localPosition.x, localPosition.y);
-			set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-		}
 
 		internal override void CopyPose(Transform src)
 		{
 			base.CopyPose(src);
-			if (src is RectTransform r) { sizeDelta = r.sizeDelta; anchorMin = r.anchorMin; anchorMax = r.anchorMax; pivot = r.pivot; }
+			if (src is RectTransform r) sizeDelta = r.sizeDelta;
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 
 	public static class Debug
 	{
-		// host switches: Mute silences Log/LogWarning; isDebugBuild is what the game reads
+		// host switches: Mute silences Log; isDebugBuild is what the game reads
 		public static bool Mute;
 		public static bool isDebugBuild { get; set; }
 
 		public static void Log(object message) { if (!Mute) Console.WriteLine(message); }
-		public static void LogWarning(object message) { if (!Mute) Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 	}
 }

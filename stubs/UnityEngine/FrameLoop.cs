@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the frame loop the host drives (EngineLoop.Step), Time, coroutines and their
-// yield instructions, Invoke timers, deferred Destroy and the script lifecycle (Awake, OnEnable, Start, Update,
-// LateUpdate, OnDisable, OnDestroy, OnTriggerEnter), all found on the scripts by reflection.
+// yield instructions, Invoke timers, deferred Destroy and the script lifecycle (Awake, Start, Update, LateUpdate,
+// OnTriggerEnter), all found on the scripts by reflection.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,30 +15,23 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float unscaledTime { get; internal set; }
 		public static int frameCount { get; internal set; }
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; }
-	}
+	public class AsyncOperation { }
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal string methodName;
-		internal IEnumerator root;
-		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal IEnumerator routine;
 		internal object waitFor;
 		internal float resumeAt;
 		internal int lastFrame = -1;
@@ -75,7 +68,6 @@ namespace UnityEngine
 			InFrame = true;
 			try {
 				Time.frameCount++;
-				Time.unscaledDeltaTime = dt;
 				Time.unscaledTime += dt;
 				Time.deltaTime = dt * Time.timeScale;
 				Time.time += Time.deltaTime;
@@ -84,7 +76,7 @@ namespace UnityEngine
 				foreach (MonoBehaviour b in snap)
 					if (!b.started && Runs(b)) {
 						b.started = true;
-						if (CallLifecycle(b, "Start") is IEnumerator e) StartCoroutine(b, e, "Start");
+						CallLifecycle(b, "Start");
 					}
 				foreach (MonoBehaviour b in snap) if (b.started && Runs(b)) CallLifecycle(b, "Update");
 				RunCoroutines();
@@ -116,14 +108,13 @@ namespace UnityEngine
 			timedDestroys.Clear();
 			pendingDestroys.Clear();
 			deferDepth = 0;
-			Time.deltaTime = Time.time = Time.unscaledDeltaTime = Time.unscaledTime = 0f;
+			Time.deltaTime = Time.time = Time.unscaledTime = 0f;
 			Time.timeScale = 1f;
 			Time.frameCount = 0;
 			SceneManager.ResetState();
 			PlayerPrefs.ResetState();
 			Resources.ResetState();
 			Input.ResetState();
-			Screen.ResetState();
 			Application.isQuitRequested = false;
 			Social.ResetState();
 		}
@@ -158,7 +149,7 @@ namespace UnityEngine
 			if (--deferDepth == 0) foreach (GameObject root in roots.ToArray()) Refresh(root);
 		}
 
-		// brings the scripts below go in line with their object's state: Awake once active, OnEnable/OnDisable
+		// brings the scripts below go in line with their object's state: Awake once active, then running while active
 		internal static void Refresh(GameObject go)
 		{
 			if (deferDepth > 0) return;
@@ -176,9 +167,7 @@ namespace UnityEngine
 				CallLifecycle(b, "Awake");
 			}
 			bool active = !b.destroyed && go.inWorld && go.activeInHierarchy;
-			bool on = active && b.enabledFlag && b.awoken;
-			if (on && !b.onEnabled) { b.onEnabled = true; CallLifecycle(b, "OnEnable"); }
-			else if (!on && b.onEnabled) { b.onEnabled = false; CallLifecycle(b, "OnDisable"); }
+			b.onEnabled = active && b.awoken;
 			if (!active) StopCoroutines(b, c => true);
 		}
 
@@ -227,8 +216,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = owner, methodName = name, root = routine };
-			c.stack.Push(routine);
+			var c = new Coroutine { owner = owner, methodName = name, routine = routine };
 			coroutines.Add(c);
 			Advance(c);
 			return c;
@@ -237,28 +225,17 @@ namespace UnityEngine
 		static void Advance(Coroutine c)
 		{
 			c.lastFrame = Time.frameCount;
-			while (!c.done) {
-				IEnumerator top = c.stack.Peek();
-				bool more;
-				try { more = top.MoveNext(); } catch { c.done = true; throw; }
-				if (c.done) return;
-				if (!more) {
-					c.stack.Pop();
-					if (c.stack.Count == 0) c.done = true;
-					continue;
-				}
-				object y = top.Current;
-				if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
-				c.waitFor = y;
-				if (y is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
-				return;
-			}
+			bool more;
+			try { more = c.routine.MoveNext(); } catch { c.done = true; throw; }
+			if (c.done) return;
+			if (!more) { c.done = true; return; }
+			object y = c.routine.Current;
+			c.waitFor = y;
+			if (y is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
 		}
 
 		static bool Ready(Coroutine c) => c.waitFor switch {
 			WaitForSeconds _ => Time.time + Eps >= c.resumeAt,
-			Coroutine other => other.done,
-			AsyncOperation op => op.isDone,
 			_ => true,
 		};
 
@@ -318,12 +295,6 @@ namespace UnityEngine
 			if (obj.destroyed) return;
 			if (obj is GameObject go) {
 				var all = new List<GameObject>(go.Tree());
-				foreach (GameObject g in all)
-					foreach (Component c in g.components.ToArray())
-						if (c is MonoBehaviour mb && mb.onEnabled) { mb.onEnabled = false; CallLifecycle(mb, "OnDisable"); }
-				foreach (GameObject g in all)
-					foreach (Component c in g.components.ToArray())
-						if (c is MonoBehaviour mb && mb.awoken) CallLifecycle(mb, "OnDestroy");
 				foreach (GameObject g in all) {
 					g.destroyed = true;
 					foreach (Component c in g.components) c.destroyed = true;
@@ -334,19 +305,15 @@ namespace UnityEngine
 			} else if (obj is Transform) {
 				Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
 			} else if (obj is Component comp) {
-				if (comp is MonoBehaviour mb) {
-					if (mb.onEnabled) { mb.onEnabled = false; CallLifecycle(mb, "OnDisable"); }
-					if (mb.awoken) CallLifecycle(mb, "OnDestroy");
-				}
 				comp.destroyed = true;
 				comp.gameObject.components.Remove(comp);
 			} else obj.destroyed = true;
 		}
 
-		// scene unload: every world object not kept by DontDestroyOnLoad goes at once
+		// scene unload: every world object goes at once
 		internal static void UnloadScene()
 		{
-			foreach (GameObject root in roots.ToArray()) if (!root.keepOnLoad) DestroyNow(root);
+			foreach (GameObject root in roots.ToArray()) DestroyNow(root);
 			behaviours.RemoveAll(b => b.destroyed);
 		}
 	}

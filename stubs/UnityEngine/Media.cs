@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: assets and 3D parts (Font, Sprite, Material, TextMesh),
-// audio (AudioClip, AudioSource: plays printed on request), Animator parameters, colliders and CharacterController
+// audio (AudioClip, AudioSource: plays printed on request), Animator, colliders and CharacterController
 // (a flat ground only), Input fed by the host for one frame, Screen and Camera.
 using System;
 using System.Collections.Generic;
@@ -15,9 +15,6 @@ namespace UnityEngine
 	{
 		public string text = "";
 		public Color color = Color.white;
-		public int fontSize;
-		public float characterSize = 1f;
-		public Font font;
 	}
 
 	public class AudioClip : Object
@@ -66,69 +63,53 @@ namespace UnityEngine
 
 		public void Stop() => playing = false;
 
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+		public void PlayOneShot(AudioClip clip)
 		{
 			if (clip == null) { Debug.LogError("PlayOneShot was called with a null AudioClip."); return; }
 			if (PrintPlays) Console.WriteLine("Sound: " + clip.name);
 		}
 	}
 
+	// nothing reads animation parameters back, so setting one has no effect
 	public class Animator : Behaviour
 	{
-		// every parameter set so far, readable by the host; a trigger stays true until ResetTrigger
-		public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-
-		public void SetBool(string name, bool value) => parameters[name] = value;
-		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-		public void SetInteger(string name, int value) => parameters[name] = value;
-		public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-		public void SetFloat(string name, float value) => parameters[name] = value;
-		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-		public void SetTrigger(string name) => parameters[name] = true;
-		public void ResetTrigger(string name) => parameters[name] = false;
+		public void SetBool(string name, bool value) { }
+		public void SetInteger(string name, int value) { }
+		public void SetTrigger(string name) { }
 	}
 
 	public class Collider : Component
 	{
-		public bool enabled = true;
 		public bool isTrigger;
 	}
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-	}
+	public class SphereCollider : Collider { }
 
-	[Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	[Flags] public enum CollisionFlags { None = 0, Below = 4 }
 
 	// no collisions: only a flat ground at the world height where the controller was first used
-	// (the host may move it with groundY or take it away with groundEnabled)
 	public class CharacterController : Collider
 	{
-		public bool groundEnabled = true;
 		float ground;
 		bool groundSet;
 
 		public float groundY
 		{
 			get { if (!groundSet) { ground = transform.position.y; groundSet = true; } return ground; }
-			set { ground = value; groundSet = true; }
 		}
 
-		public bool isGrounded => groundEnabled && transform.position.y <= groundY + 1e-4f;
+		public bool isGrounded => transform.position.y <= groundY + 1e-4f;
 
 		public CollisionFlags Move(Vector3 motion)
 		{
 			float g = groundY;
 			Vector3 p = transform.position + motion;
-			if (groundEnabled && p.y < g) {
+			if (p.y < g) {
 				p.y = g;
 				transform.position = p;
 				return CollisionFlags.Below;
@@ -138,45 +119,35 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32 }
+	public enum KeyCode { Return = 13, Escape = 27, Space = 32 }
 
-	// the host feeds a key press or tap; it is seen during the next frame, its release the frame after
+	// the host feeds a key press or tap; it is seen during the next frame only (the game never reads where a tap was)
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		static bool mouseDown, mouseUp;
+		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+		static bool mouseDown;
 
 		public static bool multiTouchEnabled = true;
-		public static Vector3 mousePosition { get; set; }
 
 		public static void PressKey(KeyCode key) => down.Add(key);
 		public static void Tap(Vector3 position)
 		{
-			mousePosition = position;
 			mouseDown = true;
 		}
 
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-		public static bool GetKey(KeyCode key) => down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 		public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
-		public static bool GetMouseButton(int button) => button == 0 && mouseDown;
-		public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
 
 		internal static void EndFrame()
 		{
-			up.Clear();
-			up.UnionWith(down);
 			down.Clear();
-			mouseUp = mouseDown;
 			mouseDown = false;
 		}
 
 		internal static void ResetState()
 		{
-			down.Clear(); up.Clear();
-			mouseDown = mouseUp = false;
-			mousePosition = Vector3.zero;
+			down.Clear();
+			mouseDown = false;
 		}
 	}
 
@@ -184,24 +155,20 @@ namespace UnityEngine
 	{
 		public static int width = 1920, height = 1080;
 		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
-
-		internal static void ResetState() { width = 1920; height = 1080; }
 	}
 
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
-		public bool orthographic;
-		public float orthographicSize = 5f;
 		public float aspect => (float)Screen.width / Screen.height;
 
-		// the enabled camera on an active object tagged "MainCamera", else one named "Main Camera"
+		// the camera on an active object tagged "MainCamera", else one named "Main Camera"
 		public static Camera main
 		{
 			get {
 				foreach (GameObject go in GameObject.FindGameObjectsWithTag("MainCamera")) {
 					Camera c = go.GetComponent<Camera>();
-					if (c != null && c.enabled) return c;
+					if (c != null) return c;
 				}
 				return GameObject.Find("Main Camera")?.GetComponent<Camera>();
 			}
@@ -211,7 +178,7 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 p)
 		{
 			Vector3 v = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-			float halfH = orthographic ? orthographicSize : v.z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float halfH = v.z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			if (Math.Abs(halfH) < 1e-6f) halfH = 1e-6f;
 			float nx = v.x / (halfH * aspect), ny = v.y / halfH;
 			return new Vector3((nx + 1) * 0.5f * Screen.width, (ny + 1) * 0.5f * Screen.height, v.z);

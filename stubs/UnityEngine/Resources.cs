@@ -11,38 +11,31 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; }
-		public byte[] bytes { get; }
 
-		public TextAsset(string text) { this.text = text; bytes = Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] data)
 		{
-			bytes = data;
 			text = new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd();
 		}
-		public override string ToString() => text;
 	}
 
 	public static class Resources
 	{
 		public static string RootPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-		static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
-		public static Object Load(string path) => Load(path, typeof(Object));
-		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-
-		// path without extension, '/'-separated, relative to RootPath; null when no file of a fitting kind exists
-		public static Object Load(string path, Type systemTypeInstance)
+		// path without extension, '/'-separated, relative to RootPath; null when no file of a known kind exists
+		public static Object Load(string path)
 		{
-			if (cache.TryGetValue((path, systemTypeInstance), out Object hit) && hit != null) return hit;
+			if (cache.TryGetValue(path, out Object hit) && hit != null) return hit;
 			string full = Path.Combine(RootPath, path.Replace('/', Path.DirectorySeparatorChar));
 			string dir = Path.GetDirectoryName(full), name = Path.GetFileName(full);
 			if (!Directory.Exists(dir)) return null;
 			foreach (string file in Directory.GetFiles(dir)) {
 				if (!string.Equals(Path.GetFileNameWithoutExtension(file), name, StringComparison.OrdinalIgnoreCase)) continue;
 				Object o = FromFile(file);
-				if (o == null || !systemTypeInstance.IsInstanceOfType(o)) continue;
+				if (o == null) continue;
 				o.name = name;
-				return cache[(path, systemTypeInstance)] = o;
+				return cache[path] = o;
 			}
 			return null;
 		}
@@ -67,7 +60,6 @@ namespace UnityEngine
 		// set by the host: prefs are read from this file now and written back on every change and on Save()
 		public static string FilePath
 		{
-			get => filePath;
 			set {
 				filePath = value;
 				if (value == null || !File.Exists(value)) return;
@@ -121,7 +113,7 @@ namespace UnityEngine
 		internal static void ResetState() { prefs.Clear(); filePath = null; }
 	}
 
-	public enum SystemLanguage { Chinese, English, French, German, Italian, Japanese, Korean, Spanish, ChineseSimplified, ChineseTraditional, Unknown }
+	public enum SystemLanguage { Chinese, English, French, German, Italian, Japanese, Korean, Spanish, ChineseSimplified, ChineseTraditional }
 
 	public static class Application
 	{

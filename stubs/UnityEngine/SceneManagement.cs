@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.SceneManagement. The host registers one builder per scene
-// (SceneManager.RegisterScene); loading a scene unloads the world (except DontDestroyOnLoad objects) and runs the
-// builder. Scripts get Awake/OnEnable only after the builder has made the whole scene, as when Unity loads one.
+// (SceneManager.RegisterScene); loading a scene unloads the world and runs the builder. Scripts get Awake only
+// after the builder has made the whole scene, as when Unity loads one.
 using System;
 using System.Collections.Generic;
 
@@ -12,8 +12,6 @@ namespace UnityEngine.SceneManagement
 		public int buildIndex { get; }
 
 		internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
-		public bool IsValid() => name != null;
-		public override string ToString() => name;
 	}
 
 	public static class SceneManager
@@ -21,7 +19,6 @@ namespace UnityEngine.SceneManagement
 		static readonly Dictionary<string, (int index, Action build)> scenes = new Dictionary<string, (int, Action)>();
 		static Scene active = new Scene(null, -1);
 		static string pending;
-		static AsyncOperation pendingOp;
 
 		public static void RegisterScene(string name, int buildIndex, Action build)
 		{
@@ -30,16 +27,15 @@ namespace UnityEngine.SceneManagement
 
 		public static Scene GetActiveScene() => active;
 
-		public static void LoadScene(string sceneName) => Request(sceneName, null);
+		public static void LoadScene(string sceneName) => Request(sceneName);
 		public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex));
 
+		// the game never waits on the result
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
-			var op = new AsyncOperation();
-			Request(sceneName, op);
-			return op;
+			Request(sceneName);
+			return new AsyncOperation();
 		}
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(NameOf(sceneBuildIndex));
 
 		static string NameOf(int index)
 		{
@@ -48,11 +44,10 @@ namespace UnityEngine.SceneManagement
 		}
 
 		// inside a frame the switch waits for the frame's end; outside one it happens now
-		static void Request(string name, AsyncOperation op)
+		static void Request(string name)
 		{
 			if (!scenes.ContainsKey(name)) throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been registered");
 			pending = name;
-			pendingOp = op;
 			if (!EngineLoop.InFrame) ApplyPending();
 		}
 
@@ -60,9 +55,7 @@ namespace UnityEngine.SceneManagement
 		{
 			if (pending == null) return;
 			string name = pending;
-			AsyncOperation op = pendingOp;
 			pending = null;
-			pendingOp = null;
 			EngineLoop.UnloadScene();
 			var s = scenes[name];
 			active = new Scene(name, s.index);
@@ -72,7 +65,6 @@ namespace UnityEngine.SceneManagement
 			} finally {
 				EngineLoop.EndBuild();
 			}
-			if (op != null) op.isDone = true;
 		}
 
 		internal static void ResetState()
@@ -80,7 +72,6 @@ namespace UnityEngine.SceneManagement
 			scenes.Clear();
 			active = new Scene(null, -1);
 			pending = null;
-			pendingOp = null;
 		}
 	}
 }

@@ -33,10 +33,8 @@ namespace UnityEngine.SocialPlatforms.Impl
 
 namespace UnityEngine.SocialPlatforms.GameCenter
 {
-	public class GameCenterPlatform
-	{
-		public static void ShowDefaultAchievementCompletionBanner(bool value) => Console.WriteLine("Social: achievement banner " + (value ? "on" : "off"));
-	}
+	// kept so that the game's using directive for this namespace resolves
+	public class GameCenterPlatform { }
 }
 
 namespace UnityEngine
@@ -67,7 +65,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled }
+	public enum AnalyticsResult { Ok }
 
 	public static class Analytics
 	{

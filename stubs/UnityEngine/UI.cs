@@ -39,7 +39,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) => Add(call);
-		public void RemoveListener(UnityAction<T0> call) => Remove(call);
 		public void Invoke(T0 arg0) { foreach (Delegate d in calls.ToArray()) ((UnityAction<T0>)d)(arg0); }
 	}
 }
@@ -51,45 +50,28 @@ namespace UnityEngine.EventSystems
 		public virtual bool IsActive() => isActiveAndEnabled;
 	}
 
-	public class EventSystem : UIBehaviour
-	{
-		public static EventSystem current { get; set; }
-	}
-
-	public class BaseEventData
-	{
-		public BaseEventData(EventSystem eventSystem) { }
-	}
-
-	public class PointerEventData : BaseEventData
+	public class PointerEventData
 	{
 		public Vector2 position;
 		public Vector2 delta;
 		public Vector2 pressPosition;
-
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public PointerEventData() : base(null) { }
 	}
 
-	public interface IEventSystemHandler { }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+	// the host calls the handlers on the scripts directly; nothing calls them through these interfaces
+	public interface IPointerDownHandler { }
+	public interface IPointerUpHandler { }
+	public interface IBeginDragHandler { }
+	public interface IDragHandler { }
+	public interface IEndDragHandler { }
 }
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
 	public class Canvas : Behaviour { }
 
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1f;
-		public bool interactable = true;
 		public bool blocksRaycasts = true;
 	}
 
@@ -110,14 +92,12 @@ namespace UnityEngine.UI
 		public RectTransform rectTransform => transform as RectTransform;
 	}
 
-	public class MaskableGraphic : Graphic { }
-
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite;
 	}
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		static readonly Regex Tags = new Regex("</?(color|b|i|size)(=[^>]*)?>");
 
@@ -125,10 +105,8 @@ namespace UnityEngine.UI
 		public Font font;
 		public int fontSize = 14;
 		public float lineSpacing = 1f;
-		public TextAnchor alignment;
-		public bool supportRichText = true;
 
-		string[] Lines => (supportRichText ? Tags.Replace(text ?? "", "") : text ?? "").Split('\n');
+		string[] Lines => Tags.Replace(text ?? "", "").Split('\n');
 
 		// plain estimate: narrow characters 0.6 em, wide (CJK) ones 1 em; lines 1.2 em apart
 		public float preferredWidth
@@ -150,19 +128,10 @@ namespace UnityEngine.UI
 	{
 		public bool interactable = true;
 
-		// also off while a CanvasGroup above says so
-		public bool IsInteractable()
-		{
-			if (!interactable) return false;
-			for (Transform t = transform; t != null; t = t.parent) {
-				CanvasGroup g = t.GetComponent<CanvasGroup>();
-				if (g != null && g.enabled && !g.interactable) return false;
-			}
-			return true;
-		}
+		public bool IsInteractable() => interactable;
 	}
 
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
 		public class ButtonClickedEvent : UnityEvent { }
 
@@ -188,7 +157,6 @@ namespace UnityEngine.UI
 		// setting a different value calls onValueChanged
 		public float value
 		{
-			get => current;
 			set {
 				float v = Mathf.Clamp(value, minValue, maxValue);
 				if (wholeNumbers) v = Mathf.Round(v);
@@ -199,12 +167,10 @@ namespace UnityEngine.UI
 		}
 	}
 
+	// nothing scrolls or reads the scroll position back, so both calls have no effect
 	public class ScrollRect : UIBehaviour
 	{
-		public Vector2 velocity;
-		float vertical = 1f;
-
-		public float verticalNormalizedPosition { get => vertical; set => vertical = Mathf.Clamp01(value); }
-		public void StopMovement() => velocity = Vector2.zero;
+		public float verticalNormalizedPosition { set { } }
+		public void StopMovement() { }
 	}
 }
