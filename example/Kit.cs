@@ -45,12 +45,11 @@ namespace TryBitRun.Example {
 		}
 
 		// a text whose string comes from TryBitRunText (TextLocalizer with GI_AutoSet)
-		public static Text Localized(string name, GameObject parent, string category, string item, int page = 0, bool fromFile = false)
+		public static Text Localized(string name, GameObject parent, string category, string item, int page = 0)
 		{
 			Text t = Label(name, parent);
 			TextLocalizer loc = t.gameObject.AddComponent<TextLocalizer>();
 			loc.GI_AutoSet = true;
-			loc.GI_LoadFromFile = fromFile;
 			loc.GI_Category = category;
 			loc.GI_Item = item;
 			loc.GI_Page = page;
