@@ -20,6 +20,7 @@ namespace TryBitRun.Tests {
 				Vector3 before = Game.Robot.transform.position;
 				g.Do("wait 1");
 				Assert.NotEqual(before, Game.Robot.transform.position);
+				Assert.Equal(true, Game.Robot.GetComponent<Animator>().parameters["Run"]);
 				// POS_GAME_HORZ: behind and above the robot, wherever it runs
 				Near(Game.Robot.transform.position + new Vector3(0f, 12f, -45f), Camera.main.transform.position);
 			}

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: assets and 3D parts (Font, Sprite, Material, TextMesh),
-// audio (AudioClip, AudioSource: plays printed on request), Animator, colliders and CharacterController
+// audio (AudioClip, AudioSource: plays printed on request), Animator parameters, colliders and CharacterController
 // (a flat ground only), Input fed by the host for one frame, Screen and Camera.
 using System;
 using System.Collections.Generic;
@@ -70,12 +70,14 @@ namespace UnityEngine
 		}
 	}
 
-	// nothing reads animation parameters back, so setting one has no effect
+	// no state machine: the parameters the scripts set are only kept
 	public class Animator : Behaviour
 	{
-		public void SetBool(string name, bool value) { }
-		public void SetInteger(string name, int value) { }
-		public void SetTrigger(string name) { }
+		public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+		public void SetBool(string name, bool value) => parameters[name] = value;
+		public void SetInteger(string name, int value) => parameters[name] = value;
+		public void SetTrigger(string name) => parameters[name] = true;
 	}
 
 	public class Collider : Component
