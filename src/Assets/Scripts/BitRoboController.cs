@@ -111,14 +111,15 @@ public class BitRoboController : MonoBehaviour {
 		}
 		GameObject target = other.gameObject;
 
+		BitBallController ball = target.GetComponent<BitBallController>();
+
 		// 走っていない時は失敗しない（二重のゲームオーバーを防ぐ）
-		bool miss = target.GetComponent<BitBallController>() != null || target.tag == DEF_TAG_DEAD_ZONE;
+		bool miss = ball != null || target.tag == DEF_TAG_DEAD_ZONE;
 		if (miss && PV_IsMove == false) {
 			return;
 		}
 
 		// ビットボールに当たった
-		BitBallController ball = target.GetComponent<BitBallController>();
 		if (ball != null) {
 			ball.destroyBitBall();
 			SoundPlayer.playSE(SoundType.BitRoboDamage);
