@@ -64,6 +64,18 @@ namespace TryBitRun.Tests {
 		}
 
 		[Fact]
+		public void PurchasedStagesOpenWithTheirStartTutorialThenMenuAndHint()
+		{
+			using Game g = new Game(m => m.debugPrefsDelete(2));
+			g.Do("wait 3", "tap PlayButton", "wait 8");
+			Assert.Equal("Stage0015", Game.Scene);
+			Assert.Equal(Txt("STAGE015", "START"), Game.Text("TutorText"));
+			Assert.False(Game.Shown("MenuButton") || Game.Shown("HintButton"));
+			g.Do("tap TutorialButton", "wait 1");
+			Assert.True(Game.Shown("MenuButton") && Game.Shown("HintButton"));
+		}
+
+		[Fact]
 		public void ComputerFloorRightAnswerTurnsTheFloorRightAndTheRobotRunsOn()
 		{
 			using Game g = Run(new Game(null, "Stage0001"));
@@ -180,15 +192,16 @@ namespace TryBitRun.Tests {
 		[Fact]
 		public void HintsInPlayAndAfterTheGoalShowOnlyClearedPages()
 		{
-			using Game g = Run(new Game(m => { m.setPrefsCurrentStage(2); m.setPrefsClearStage(2); }, "Stage0003"));
-			g.Do("tap HintButton");
-			Assert.Equal(0f, Time.timeScale);
-			Assert.Equal("2 / 2", Game.Text("PageText"));
-			Assert.False(Game.Shown("HintPanel/NextButton"));
-			g.Do("tap HintPanel/CloseButton");
-			Assert.False(Game.Shown("HintPanel"));
-			Assert.Equal(1f, Time.timeScale);
+			using (Game play = Run(new Game(m => { m.setPrefsCurrentStage(1); m.setPrefsClearStage(4); }, "Stage0002"))) {
+				play.Do("tap HintButton");
+				Assert.Equal(0f, Time.timeScale);
+				Assert.Equal("2 / 4", Game.Text("PageText"));
+				play.Do("tap HintPanel/CloseButton");
+				Assert.False(Game.Shown("HintPanel"));
+				Assert.Equal(1f, Time.timeScale);
+			}
 
+			using Game g = Run(new Game(m => { m.setPrefsCurrentStage(2); m.setPrefsClearStage(2); }, "Stage0003"));
 			g.Do("hit GoalTarget").Pages(2).Do("wait 1");
 			Assert.Equal("3 / 3", Game.Text("PageText"));
 			Assert.Equal(Txt("HINT", "PAGE", 3), Game.Text("HintText"));

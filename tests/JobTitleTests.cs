@@ -42,7 +42,9 @@ namespace TryBitRun.Tests {
 		public void ChooseStageWithButtonsAndSwipesLockedStageBouncesAndModeSwitches()
 		{
 			using Game g = new Game(m => m.setPrefsClearStage(3));
-			g.Do("wait 3", "tap NextStageButton", "wait 0.5");
+			g.Do("wait 3", "tap BackStageButton", "wait 0.5");   // stage 1 is the first
+			Assert.Equal(0, Selected());
+			g.Do("tap NextStageButton", "wait 0.5");
 			Assert.Equal(1, Selected());
 			g.Do("swipe Stage2 -200 0", "wait 0.5");
 			Assert.Equal(2, Selected());
@@ -54,6 +56,8 @@ namespace TryBitRun.Tests {
 
 			g.Do("tap RunModeButton", "wait 1");
 			Assert.Equal(1, Game.Pref(PlayerPrefsManager.PREF_CURRENT_MODE));
+			g.Do("tap BackStageButton", "wait 0.5");
+			Assert.Equal(0, Selected("RunStageSelectCanvas"));
 			Assert.Equal(-20f, GameObject.Find("StageSelectCanvas").transform.localPosition.y, 1);
 			Assert.Equal(0f, GameObject.Find("RunStageSelectCanvas").transform.localPosition.y, 1);
 			Assert.True(Game.Tappable("StoryModeButton"));

@@ -45,7 +45,9 @@ namespace TryBitRun.Tests {
 			InCulture("en-US", () => {
 				Assert.Equal("ENG", CommonLocalizer.localizeCountryName());
 				Assert.Equal(4, CommonLocalizer.getCategoryItemCount("STAGE001", "START"));
-				Assert.Equal(0, CommonLocalizer.getCategoryItemCount("STAGE006", "START"));
+				Assert.Equal(0, CommonLocalizer.getCategoryItemCount("STAGE006", "COMPUTER"));
+				// every story stage opens with its START tutorial, REF rows counted
+				for (int n = 1; n <= 15; n++) Assert.True(CommonLocalizer.getCategoryItemCount("STAGE" + n.ToString("000"), "START") > 0);
 				Assert.NotEqual(CommonLocalizer.getText("STAGE001", "START", 0), CommonLocalizer.getText("STAGE001", "START", 1));
 				// the header is a comment row, not text
 				Assert.Equal(NotFound, CommonLocalizer.getText("#", "Item", 0));

@@ -269,7 +269,7 @@ public class UIManager : MonoBehaviour
 		PV_HintPanel.transform.SetParent (gameObject.transform, false);
 		// ページのセット
 		HintPanelController hpc = PV_HintPanel.GetComponent<HintPanelController> ();
-		hpc.setHintPage (PV_PlayerPrefsMan.GL_CurrentStage, PV_PlayerPrefsMan.GL_ClearStage, PV_GameManager, maxflag);
+		hpc.setHintPage (PV_PlayerPrefsMan.GL_CurrentStage + 1, PV_PlayerPrefsMan.GL_ClearStage, PV_GameManager, maxflag);
 	}
 
 	///

@@ -453,6 +453,10 @@ public class TitleManager : SceneBase {
 	}
 
 	private	void	tapBackStageButton() {
+		if ((GL_PlayerPrefsMan.GL_IsStoryMode ? PV_SelectedStory : PV_SelectedRun) <= 0) {
+			swipeStageHalfBack();
+			return;
+		}
 		if (GL_PlayerPrefsMan.GL_IsStoryMode) {
 			PV_SelectedStory --;
 		} else {
