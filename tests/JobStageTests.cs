@@ -137,6 +137,7 @@ namespace TryBitRun.Tests {
 		public void RunModeScoresLapsSpeedUpAndTheHighScoreIsSavedAndReported()
 		{
 			using Game g = new Game(m => m.setPrefsCurrentMode(false), "Stage1001");
+			Game.Find<ItemController>("Items").GI_ItemData03.CreateMethod = ITEM_CREATE.SCENE;	// spot 3 is an item placed in the scene
 			GameCenterUtility.Auth();	// the title signs in
 			Run(g).Do("hit StarSpot1/Star", "hit StarSpot2/Star");
 			Assert.Equal("2", Game.Text("ScoreText"));
@@ -148,6 +149,7 @@ namespace TryBitRun.Tests {
 			Assert.True(Game.Shown("SpeedUpText"));
 			Assert.Equal(36f, robo.GI_SpeedNormal);
 			Assert.True(Game.Shown("StarSpot1/Star") && Game.Shown("StarSpot2/Star"));
+			Assert.False(Game.Shown("StarSpot3/Star"), "a placed item gets no prefab copy");
 			g.Do("hit StarSpot1/Star", "hit BitBall", "wait 2.2");
 			Assert.True(Game.Shown("RunEndPanel") && Game.Shown("HighScoreText"));
 			Assert.Equal("3", Game.Text("RunEndResult"));
@@ -241,16 +243,19 @@ namespace TryBitRun.Tests {
 		[Fact]
 		public void MusicFollowsThePlayAndSoundEffectsPlay()
 		{
-			using Game g = new Game(null, "Stage0001");
+			using Game g = new Game(m => m.setPrefsBgmSetting(1f), "Stage0001");
 			AudioSource.PrintPlays = true;
 			try {
 				AudioSource bgm = Game.Find<AudioSource>("AudioManager");
 				g.Do("wait 2");
 				Assert.True(bgm.isPlaying);
 				Assert.Equal("MusicTutorial", bgm.clip.name);
-				Run(g);
+				while (Game.Tappable("TutorialButton")) g.Do("wait 4", "tap TutorialButton");
+				// at 30 frames a second the tutorial music's fade outlasts the wait before the game music
+				for (int i = 0; i < 75; i++) EngineLoop.Step(1f / 30f);
 				Assert.True(bgm.isPlaying);
 				Assert.Equal("MusicGameNormal", bgm.clip.name);
+				Assert.Equal(1f, bgm.volume);
 				g.Do("touch");
 				Assert.Contains("Sound: ui_menu_button_beep_12", g.Log.ToString());
 				g.Do("hit BitBall");

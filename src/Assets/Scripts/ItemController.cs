@@ -169,7 +169,7 @@ public class ItemController : MonoBehaviour {
             if (itm.targetSave == null)
                 continue;
 
-            if (itm.targetSave.transform.childCount == 0)
+            if (itm.CreateMethod == ITEM_CREATE.PREFAB && itm.targetSave.transform.childCount == 0)
                 itm.Target = createItem(itm, false);
         }
     }

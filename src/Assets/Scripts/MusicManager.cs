@@ -31,7 +31,8 @@ public class MusicManager : MonoBehaviour {
         if (type == PV_PlayingMusic)
             return;
 
-        // stop music immidiately if other music is playing
+        // stop music immidiately if other music is playing (or fading out)
+        StopCoroutine("fadeoutMusic");
         if (PV_AudioSource.isPlaying)
             PV_AudioSource.Stop();
 

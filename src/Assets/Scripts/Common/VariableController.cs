@@ -53,7 +53,7 @@ public class VariableController : MonoBehaviour {
 		GL_Name = name;
 		PV_TypeName = DEF_TYPE_BOOL;
 		PV_ValueBool = value;
-		PV_DispValue = value.ToString();
+		PV_DispValue = value ? "1" : "0";
 		
 		setupVarPanel(mode, anchor, align);
 		Debug.Log("Veriable : Bool : [" + PV_ValueBool + "]");

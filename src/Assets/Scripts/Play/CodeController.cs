@@ -685,7 +685,7 @@ public class CodeController : MonoBehaviour {
 				tmpcode.ArrToken[2],
 				debgtext,
 				true,
-				cond1,
+				PV_FuncArgument,
 				false);
 			break;
 		//--- 関数からのリターン ---
@@ -891,7 +891,7 @@ public class CodeController : MonoBehaviour {
 				if( setget == VAR.SET ) {
 					//--- 引数がbool変数だった場合 ---
 					//--- VARSETなら代入 ---
-					if(value.Equals(DEF_BOOL_TRUE)) {
+					if(value.Equals(DEF_BOOL_TRUE) || value.Equals("1")) {
 						res = true;
 					} else {
 						res = false;
