@@ -122,7 +122,7 @@ public class GameManager : SceneBase {
 
 		GL_InitClearStage = GL_PlayerPrefsMan.GL_ClearStage;
 		PV_StageNumber++;
-		PV_StageID = "STAGE" + PV_StageNumber.ToString( "D3" );
+		PV_StageID = CommonLocalizer.DEF_CATEGORY_STAGE + PV_StageNumber.ToString( "D3" );
 		Debug.Log( "STAGE ID = [" + PV_StageID + "]" );
 
 		GL_VarData = default(stVarData);
@@ -165,7 +165,7 @@ public class GameManager : SceneBase {
 				{ "StoryCount", (GL_PlayerPrefsMan.GL_CurrentStage + 1).ToString() }
 			});
 
-			int tutorCount = CommonLocalizer.getCategoryItemCount( PV_StageID, "START" );
+			int tutorCount = CommonLocalizer.getCategoryItemCount( PV_StageID, CommonLocalizer.DEF_STAGETUTORIAL );
 			if ( tutorCount > 0 ) {
 				StartCoroutine( "startTutorial" );
 			} else {
@@ -185,7 +185,7 @@ public class GameManager : SceneBase {
 
 		PV_MusicManager.playMusic( MUSIC_TYPE.TUTORIAL );
 
-		PV_UIManager.startTutorial( PV_StageID, "START", PV_BR_Controller, false, 0, 0 );
+		PV_UIManager.startTutorial( PV_StageID, CommonLocalizer.DEF_STAGETUTORIAL, PV_BR_Controller, false, 0, 0 );
 	}
 
 	public void finishTutorial() {
@@ -491,8 +491,7 @@ public class GameManager : SceneBase {
 		PV_BR_Controller.setRunAnimeStatus( BR_RUN_TYPE.RUN_SKIP, true );
 		yield return new WaitForSeconds( 0.2f );
 
-		string TutorialItem = "GOAL";
-		PV_UIManager.startTutorial( PV_StageID, TutorialItem, PV_BR_Controller, false, 0 ,0 );
+		PV_UIManager.startTutorial( PV_StageID, CommonLocalizer.DEF_STAGEGOAL, PV_BR_Controller, false, 0 ,0 );
 	}
 
 	public void terminateComputer( bool result ) {

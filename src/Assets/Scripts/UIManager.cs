@@ -731,7 +731,7 @@ public class UIManager : MonoBehaviour
 		// Bit-Run管理側の演出
 		//-----------------------------
 		switch (PV_TutorItem) {
-		case "START":
+		case CommonLocalizer.DEF_STAGETUTORIAL:
 			if (PV_TutorPage == 0) {
 				// 「はい」
 				PV_BR_Controller.triggerPoseAction(BR_POSE_TYPE.POSE_HELLO);
@@ -751,7 +751,7 @@ public class UIManager : MonoBehaviour
 				}
 			}
 			break;
-		case "GOAL":
+		case CommonLocalizer.DEF_STAGEGOAL:
 			if (PV_TutorPage == 0) {
 				// 何も無し
 			} else if (PV_TutorPage == 1) {

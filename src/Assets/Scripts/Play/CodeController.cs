@@ -1071,13 +1071,13 @@ public class CodeController : MonoBehaviour {
 						createTokenText(tmpcode,TOKEN_TYPE.COND_NOTEQUAL,DEF_COND_NOTEQUAL,true,posy,ref posx);
 						break;
 					case DEF_COND_LOWER:
-						createTokenText(tmpcode,TOKEN_TYPE.COND_LOWER,"<",true,posy,ref posx);
+						createTokenText(tmpcode,TOKEN_TYPE.COND_LOWER,DEF_COND_LOWER,true,posy,ref posx);
 						break;
 					case DEF_COND_LOWEREQ:
 						createTokenText(tmpcode,TOKEN_TYPE.COND_LOWEREQ,DEF_COND_LOWEREQ,true,posy,ref posx);
 						break;
 					case DEF_COND_UPPER:
-						createTokenText(tmpcode,TOKEN_TYPE.COND_UPPER,">",true,posy,ref posx);
+						createTokenText(tmpcode,TOKEN_TYPE.COND_UPPER,DEF_COND_UPPER,true,posy,ref posx);
 						break;
 					case DEF_COND_UPPEREQ:
 						createTokenText(tmpcode,TOKEN_TYPE.COND_UPPEREQ,DEF_COND_UPPEREQ,true,posy,ref posx);
@@ -1113,13 +1113,13 @@ public class CodeController : MonoBehaviour {
 						createTokenText(tmpcode,TOKEN_TYPE.COND_NOTEQUAL,DEF_COND_NOTEQUAL,true,posy,ref posx);
 						break;
 					case DEF_COND_LOWER:
-						createTokenText(tmpcode,TOKEN_TYPE.COND_LOWER,"<",true,posy,ref posx);
+						createTokenText(tmpcode,TOKEN_TYPE.COND_LOWER,DEF_COND_LOWER,true,posy,ref posx);
 						break;
 					case DEF_COND_LOWEREQ:
 						createTokenText(tmpcode,TOKEN_TYPE.COND_LOWEREQ,DEF_COND_LOWEREQ,true,posy,ref posx);
 						break;
 					case DEF_COND_UPPER:
-						createTokenText(tmpcode,TOKEN_TYPE.COND_UPPER,">",true,posy,ref posx);
+						createTokenText(tmpcode,TOKEN_TYPE.COND_UPPER,DEF_COND_UPPER,true,posy,ref posx);
 						break;
 					case DEF_COND_UPPEREQ:
 						createTokenText(tmpcode,TOKEN_TYPE.COND_UPPEREQ,DEF_COND_UPPEREQ,true,posy,ref posx);
@@ -1174,7 +1174,7 @@ public class CodeController : MonoBehaviour {
 				createTokenText(tmpcode,TOKEN_TYPE.NORMAL_TEXT,"}",true,posy,ref posx);
 				break;
 			case LINE_TYPE.PROCESS:
-				string proctext = CommonLocalizer.getText("FUNCTION",tmpcode.ArrToken[0]);
+				string proctext = CommonLocalizer.getText(CommonLocalizer.DEF_SOURCE_FUNCTION,tmpcode.ArrToken[0]);
 				createTokenText(tmpcode,TOKEN_TYPE.PROC_TEXT,proctext,false,posy,ref posx);
 				break;
 			case LINE_TYPE.END:
@@ -1448,7 +1448,7 @@ public class CodeController : MonoBehaviour {
 
 			//文字列配列作成
 			List<string> tmpList = new List<string>();
-			for(int loop = 4; loop < DEF_INDEX_JTRUE; loop++) {
+			for(int loop = DEF_INDEX_CODE; loop < DEF_INDEX_JTRUE; loop++) {
 				tmpList.Add( dat[loop] );
 			}
 			code.ArrToken = tmpList;
