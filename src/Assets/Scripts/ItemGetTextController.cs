@@ -11,7 +11,7 @@ public class ItemGetTextController : MonoBehaviour {
 
     public void startGetText(Canvas par, GameObject target, string text)
     {
-        float height = ((float)Screen.height / (float)1080) * 300;
+        float height = (Screen.height / 1080f) * 300;
 
         // set position to target
         transform.gameObject.transform.SetParent(par.transform, false);

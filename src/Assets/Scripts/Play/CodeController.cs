@@ -975,8 +975,8 @@ public class CodeController : MonoBehaviour {
 			((Screen.width / 1920f) * GI_SourcePanel.rectTransform.sizeDelta.x );
 		float resolution = 1920 / (float)Screen.width;
 
-		ydelta = (float)( (PV_TsvMaxLine + 2) * 2 * PV_LineSpace) / (float)(PV_TsvMaxLength + 2);
-		xdelta = (float)conditionh/(float)conditionw;
+		ydelta = ( (PV_TsvMaxLine + 2) * 2 * PV_LineSpace) / (PV_TsvMaxLength + 2);
+		xdelta = conditionh/conditionw;
 
 		if(ydelta > xdelta) {
 			if(ydelta - xdelta > 0.2f) {
@@ -996,12 +996,12 @@ public class CodeController : MonoBehaviour {
 
 		PV_FontWidth = PV_FontSize * 0.5f;
 
-		float posy = (float)(PV_CodeLine.Count * ((float)PV_FontSize * PV_LineSpace) * 0.5f) - ((float)PV_FontSize * 0.5f);
+		float posy = (PV_CodeLine.Count * (PV_FontSize * PV_LineSpace) * 0.5f) - (PV_FontSize * 0.5f);
 
 		//--- UIオブジェクト作成 ---
 		foreach(stCode tmpcode in PV_CodeLine) {
 
-			float posx = (float)(tmpcode.Indent * PV_TabStop * PV_FontWidth) - (GI_SourcePanel.rectTransform.sizeDelta.x * 0.5f) + (PV_FontWidth * PV_LeftMargin);
+			float posx = (tmpcode.Indent * PV_TabStop * PV_FontWidth) - (GI_SourcePanel.rectTransform.sizeDelta.x * 0.5f) + (PV_FontWidth * PV_LeftMargin);
 
 			switch(tmpcode.LineType ) {
 			case LINE_TYPE.START:
@@ -1183,7 +1183,7 @@ public class CodeController : MonoBehaviour {
 			default:
 				break;
 			}
-			posy -= ((float)PV_FontSize * PV_LineSpace);
+			posy -= (PV_FontSize * PV_LineSpace);
 		}
 
 		//--- 作成したコードを文字列として書き出し ---
