@@ -829,8 +829,7 @@ public class CodeController : MonoBehaviour {
 	private void setVariable(string varname,VAR setget,ref string value) {
 
 		//--- 真偽取得 ---
-		string tmpstr_true = DEF_BOOL_FALSE;
-		string tmpstr_false = "0";
+		string tmpstr_bool = "0";
 		//--- 結果出力値 ---
 		bool result = false;
 
@@ -914,11 +913,9 @@ public class CodeController : MonoBehaviour {
 					}
 
 					if(result) {
-						tmpstr_true = DEF_BOOL_TRUE;
-						tmpstr_false = "1";
+						tmpstr_bool = "1";
 					}
-					value = tmpstr_true;
-					value = tmpstr_false;
+					value = tmpstr_bool;
 				}
 
 			}
