@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public static class SoundPlayer
-{private const string DEF_SOUND_SYSTEMCLICK     = "Sound/UI_Animate_Clean_Beeps_Disappear_stereo";       //システムボタンクリック
+{
+	private const string DEF_SOUND_SYSTEMCLICK     = "Sound/UI_Animate_Clean_Beeps_Disappear_stereo";       //システムボタンクリック
 	private const string DEF_SOUND_TUTORPAGE		= "Sound/UI_Beep_Double_Quick_Smooth_stereo";    		    //チュートリアルページ遷移
 	private const string DEF_SOUND_BITROBOJUMP		= "Sound/ui_menu_button_beep_12";						//ビットロボジャンプ開始
 	private const string DEF_SOUND_GETVARIABLE		= "Sound/collect_item_02"; 								//変数取得
