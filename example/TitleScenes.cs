@@ -161,7 +161,7 @@ namespace TryBitRun.Example {
 			man.GI_CopyrightCanvas = info.GI_CopyrightCanvas = InfoPanel("CopyrightCanvas", infoCanvas, "COPYRIGHT").GetComponent<Canvas>();
 			man.GI_TransactCanvas = info.GI_TransactionsCanvas = TransactCanvas(infoCanvas).GetComponent<Canvas>();
 
-			// licence agreement (the first commit never opens it, but wires its button)
+			// licence agreement (nothing opens it, but its button is wired)
 			Canvas lic = man.GI_LisenceCanvas = Kit.Panel("LisenceCanvas", null, false);
 			GameObject licPanel = Kit.Img("Panel", lic.gameObject).gameObject;
 			Kit.Localized("Text", licPanel, "INFO", "LICENSE");

@@ -15,7 +15,7 @@ namespace TryBitRun.Tests {
 				Near(new Vector3(0f, 22f, -150f), cam.position);
 				Assert.True(Game.Find<CameraController>("Main Camera").GL_AnimeCancel);
 			}
-			using (Game g = JobStageTests.Run(new Game(m => m.setPrefsCurrentStage(5), "Stage0006"))) {
+			using (Game g = StageTests.Run(new Game(m => m.setPrefsCurrentStage(5), "Stage0006"))) {
 				Vector3 before = Game.Robot.transform.position;
 				g.Do("wait 1");
 				Assert.NotEqual(before, Game.Robot.transform.position);

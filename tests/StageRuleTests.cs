@@ -5,7 +5,7 @@ using Xunit;
 namespace TryBitRun.Tests {
 	public class StageRuleTests {
 		static Game Stage(int stage, System.Action<PlayerPrefsManager> more = null)
-			=> JobStageTests.Run(new Game(m => {
+			=> StageTests.Run(new Game(m => {
 				if (stage > 1000) m.setPrefsCurrentMode(false); else m.setPrefsCurrentStage(stage - 1);
 				more?.Invoke(m);
 			}, "Stage" + stage.ToString("D4")));
@@ -27,7 +27,7 @@ namespace TryBitRun.Tests {
 			Assert.Equal(animates ? null : name + " = " + name + " + 1", Game.Text("GetText/Text"));
 			if (animates) {
 				g.Do("wait 4");
-				Assert.Equal(JobStageTests.Txt("FIRSTVAR", name), Game.Text("TutorText"));
+				Assert.Equal(StageTests.Txt("FIRSTVAR", name), Game.Text("TutorText"));
 			} else if (stage > 1000) {
 				Assert.Equal("1", Game.Text("ScoreText"));
 			} else {

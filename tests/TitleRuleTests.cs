@@ -1,4 +1,4 @@
-// Rules the title-side jobs rest on: the loading scene's choice of stage, the title's stage bounds and locks,
+// Rules the title side rests on: the loading scene's choice of stage, the title's stage bounds and locks,
 // InfoPanelManager's button gating and home button.
 using UnityEngine;
 using Xunit;
@@ -28,7 +28,7 @@ namespace TryBitRun.Tests {
 			return null;
 		}
 
-		static int Selected() => JobTitleTests.Selected();
+		static int Selected() => TitleTests.Selected();
 
 		[Fact]
 		public void SwipesStayWithinOpenAndClearedStagesAndSwitchTheMode()

@@ -1,5 +1,5 @@
-// Jobs 1-4 and 10-18 on the title side: launch, first launch, choosing a stage and mode, play, hints, settings,
-// info menu, purchase screen, exit, Game Center, language and fonts, debug build, parental gate.
+// The title side, played through the example's title scenes: launch, first launch, choosing a stage and mode,
+// play, hints, settings, info menu, purchase screen, exit, Game Center, language and fonts, debug build, parental gate.
 using System.Globalization;
 using System.Text.RegularExpressions;
 using TryBitRun.Example;
@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 namespace TryBitRun.Tests {
-	public class JobTitleTests {
+	public class TitleTests {
 		// the story stage (0-based) in front of the camera: the title's ring turns 13 degrees a stage
 		internal static int Selected(string ring = "StageSelectCanvas") => (int)System.Math.Round(GameObject.Find(ring).transform.localEulerAngles.y / 13f);
 

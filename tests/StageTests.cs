@@ -1,11 +1,11 @@
-// Jobs 5-10 and 19: the stages, played through the example's stage scenes with typed commands.
+// The stages, played through the example's stage scenes with typed commands.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 namespace TryBitRun.Tests {
-	public class JobStageTests {
+	public class StageTests {
 		// pages through the START tutorial (if the stage has one) until the robot runs
 		internal static Game Run(Game g)
 		{
