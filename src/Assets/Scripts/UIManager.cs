@@ -339,8 +339,8 @@ public class UIManager : MonoBehaviour
 	void loadCurrentScene()
 	{
 		Time.timeScale = 1f;
-        int nextSceneIndex = SceneManager.GetActiveScene().buildIndex;
-        SceneManager.LoadScene(nextSceneIndex);
+        int currentSceneIndex = SceneManager.GetActiveScene().buildIndex;
+        SceneManager.LoadScene(currentSceneIndex);
 	}
 
 	///

@@ -168,8 +168,8 @@ public class TitleManager : SceneBase {
 			GL_PlayerPrefsMan.setPrefsLisenceAgree();
 
 			//　説明コメントの準備
-			Transform tmpAnnotationPanel = GI_AnnotationCanvas.transform.Find("Panel/HomeButton");
-			tmpAnnotationPanel.gameObject.SetActive( false );
+			Transform tmpHomeButton = GI_AnnotationCanvas.transform.Find("Panel/HomeButton");
+			tmpHomeButton.gameObject.SetActive( false );
 			Transform tmpOkButton = GI_AnnotationCanvas.transform.Find("Panel/OKButton");
 			tmpOkButton.gameObject.SetActive( true );
 			Button tmpOkButtonObj = tmpOkButton.GetComponent<Button>();
@@ -853,10 +853,10 @@ public class TitleManager : SceneBase {
 
 		GL_PlayerPrefsMan.setPrefsLisenceAgree();
 		StartCoroutine(hidePanel(GI_LisenceCanvas));
-		Transform tmpAnnotationPanel = GI_AnnotationCanvas.transform.Find("Panel/HomeButton");
-		tmpAnnotationPanel.gameObject.SetActive( false );
-		Transform tmpAnnotationPanelReturn = GI_AnnotationCanvas.transform.Find("Panel/ReturnButton");
-		tmpAnnotationPanelReturn.gameObject.SetActive( false );
+		Transform tmpHomeButton = GI_AnnotationCanvas.transform.Find("Panel/HomeButton");
+		tmpHomeButton.gameObject.SetActive( false );
+		Transform tmpReturnButton = GI_AnnotationCanvas.transform.Find("Panel/ReturnButton");
+		tmpReturnButton.gameObject.SetActive( false );
 		Transform tmpOkButton = GI_AnnotationCanvas.transform.Find("Panel/OKButton");
 		tmpOkButton.gameObject.SetActive( true );
 		Button tmpOkButtonObj = tmpOkButton.GetComponent<Button>();
